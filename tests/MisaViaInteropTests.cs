@@ -55,7 +55,7 @@ namespace Tests
       Assert.Equal("Ann>Bob", user);
 
       events.OnUserChange -= change;
-      Assert.Equal(1, points.Sinks.Count);
+      Assert.Single(points.Sinks);
       user = null;
       foreach (_IApplicationEvents sink in points.Sinks.Values)
       {
@@ -89,7 +89,7 @@ namespace Tests
       Assert.Contains("time", seen);
 
       events.OnPimChange -= pim;
-      Assert.Equal(1, points.Sinks.Count);
+      Assert.Single(points.Sinks);
       provider.Dispose();
       Assert.Empty(points.Sinks);
     }

@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 using System.IO;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using Office = Microsoft.Office.Core;
-using RADAR;
+using Radar;
 
 namespace CitrineAddin
 {

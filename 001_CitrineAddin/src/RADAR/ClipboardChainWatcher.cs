@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
-namespace RADAR
+namespace Radar
 {
 	internal class ClipboardChainWatcher : System.Windows.Forms.Form
 	{

@@ -23,6 +23,7 @@ namespace MisaViaAddin
 
     SmartCopyAppointmentCommand mCmdSmartCopy = null;
     SmartPasteAppointmentCommand mCmdSmartPaste = null;
+    ListAppointmentsCommand mCmdListAppointments = null;
 
     // The clipboard watcher.
     Radar.ClipboardChainWatcher mClipboardChainWatcher = null;
@@ -36,9 +37,9 @@ namespace MisaViaAddin
 
         // Initialize SmartCopyAppointmentCommand
         mCmdSmartCopy = new SmartCopyAppointmentCommand(mPalmApp);
-        // The host writes the command's ID back through the ref argument into mID, which is why
+        // The host writes the command's ID back through the out argument into mID, which is why
         // mID is a public field.
-        mPalmApp.AddinManager.AddAddinCommand(cookie, mCmdSmartCopy.GetType().Name, mCmdSmartCopy, ref mCmdSmartCopy.mID);
+        mPalmApp.AddinManager.AddAddinCommand(cookie, mCmdSmartCopy.GetType().Name, mCmdSmartCopy, out mCmdSmartCopy.mID);
         mPalmApp.AddinManager.AddAddinCommandDetailsVb(mCmdSmartCopy.mID, @"DesktopAddins\SmartCopyAppointmentCommand.bmp", mCmdSmartCopy.Description, 0x00000004);
         // The same constant value is passed for both commands.
         mPalmApp.AddinManager.SetAddinCommandContextMenuInfo(mCmdSmartCopy.mID, 0x64617465, null, "Copy Appointment");
@@ -46,9 +47,15 @@ namespace MisaViaAddin
 
         // Initialize SmartPasteAppointmentCommand
         mCmdSmartPaste = new SmartPasteAppointmentCommand(mPalmApp);
-        mPalmApp.AddinManager.AddAddinCommand(cookie, mCmdSmartPaste.GetType().Name, mCmdSmartPaste, ref mCmdSmartPaste.mID);
+        mPalmApp.AddinManager.AddAddinCommand(cookie, mCmdSmartPaste.GetType().Name, mCmdSmartPaste, out mCmdSmartPaste.mID);
         mPalmApp.AddinManager.AddAddinCommandDetailsVb(mCmdSmartPaste.mID, @"DesktopAddins\SmartPasteAppointmentCommand.bmp", mCmdSmartPaste.Description, 0x00000004);
         mPalmApp.AddinManager.SetAddinCommandContextMenuInfo(mCmdSmartPaste.mID, 0x64617465, null, "Paste Appointment");
+
+        // Initialize ListAppointmentsCommand
+        mCmdListAppointments = new ListAppointmentsCommand(mPalmApp);
+        mPalmApp.AddinManager.AddAddinCommand(cookie, mCmdListAppointments.GetType().Name, mCmdListAppointments, out mCmdListAppointments.mID);
+        mPalmApp.AddinManager.AddAddinCommandDetailsVb(mCmdListAppointments.mID, @"DesktopAddins\ListAppointmentsCommand.bmp", mCmdListAppointments.Description, 0x00000004);
+        mPalmApp.AddinManager.SetAddinCommandContextMenuInfo(mCmdListAppointments.mID, 0x64617465, null, "List Appointments");
 
 
         // Installing the clipboard watcher.
@@ -83,6 +90,9 @@ namespace MisaViaAddin
 
         DisposeObject(mCmdSmartPaste);
         mCmdSmartPaste = null;
+
+        DisposeObject(mCmdListAppointments);
+        mCmdListAppointments = null;
       }
       catch
       {}

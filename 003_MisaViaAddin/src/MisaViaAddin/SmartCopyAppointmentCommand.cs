@@ -67,7 +67,8 @@ namespace MisaViaAddin
     private MemoryStream AppointmentToEventNameValuePairList(IDateBookEvent evt)
     {
       MemoryStream ms = new MemoryStream();
-      BinaryWriter writer = new BinaryWriter(ms);
+      // Latin-1 writes each character as one byte, the rule ClipboardUtility.ReadField reads by.
+      BinaryWriter writer = new BinaryWriter(ms, System.Text.Encoding.GetEncoding(28591));
 
       // This format matches the three-block form that Appointment.ParseDateTime reads, e.g.
       // "7/4/2003 3:05 PM".
@@ -92,8 +93,8 @@ namespace MisaViaAddin
         return;
       }
 
-      // Writes chars through the writer's default UTF-8 encoding with no length prefix, followed
-      // by a 0 byte as terminator.
+      // Writes chars one byte each through the writer's Latin-1 encoding with no length prefix,
+      // followed by a 0 byte as terminator.
       writer.Write(name.ToCharArray());
       writer.Write((byte)0);
       writer.Write(value.ToCharArray());

@@ -47,6 +47,9 @@ namespace Radar
     {
       Hashtable pairs = new Hashtable();
 
+      // The list is read from its start, wherever the clipboard left the stream.
+      data.Position = 0;
+
       // CanRead stays true at end of stream; the loop ends because ReadField returns "" there.
       while (data.CanRead)
       {
@@ -77,8 +80,8 @@ namespace Radar
     {
       string field = "";
       int readVal;
-      // Stops at the 0 terminator or at -1 for end of stream; each byte is taken as one char, so
-      // only single-byte text round-trips.
+      // Stops at the 0 terminator or at -1 for end of stream; each byte is taken as one char, as
+      // the writers write them (Latin-1).
       while ((readVal = data.ReadByte()) > 0)
       {
         field = field + ((char)readVal);
@@ -97,8 +100,9 @@ namespace Radar
     {
       try
       {
-        // Grab the current clipboard
-        IDataObject originalClipboardData = Clipboard.GetDataObject();
+        // Grab the current clipboard; Mono answers null for a clipboard nothing was ever put on,
+        // which is an empty one.
+        IDataObject originalClipboardData = Clipboard.GetDataObject() ?? new DataObject();
         IDataObject clonedClipboardData = new DataObject();
 
         // Copy the current contents of the clipboard into the cloned object.
