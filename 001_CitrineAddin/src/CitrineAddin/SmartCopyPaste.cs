@@ -519,7 +519,8 @@ namespace CitrineAddin
 		private MemoryStream AppointmentToEventNameValuePairList(Outlook.AppointmentItem appointment)
 		{
 			MemoryStream		memoryStream = new MemoryStream();
-			BinaryWriter		writer = new BinaryWriter(memoryStream);
+			// Latin-1 writes each character as one byte, the rule ClipboardUtility.ReadField reads by.
+			BinaryWriter		writer = new BinaryWriter(memoryStream, System.Text.Encoding.GetEncoding(28591));
 
 			// Dates use "M/d/yyyy h:mm tt", e.g. 3/7/2024 14:05 becomes "3/7/2024 2:05 PM".
 			WriteNameValuePair(writer, "Start time", appointment.Start.ToString("M/d/yyyy h:mm tt"));
@@ -542,7 +543,7 @@ namespace CitrineAddin
 				return;
 			}
 
-			// Characters are written as encoded bytes with no length prefix, each name and value
+			// Characters are written one byte each with no length prefix, each name and value
 			// ending in a zero byte, giving "Start time\0<value>\0" and so on.
 			writer.Write(name.ToCharArray());
 			writer.Write((byte)0);

@@ -56,12 +56,15 @@ namespace Radar
         string name = ReadField(data);
         string value = ReadField(data);
         
-        // Short-circuit empty strings. This ensures we get a full pair.
-        if ((name.Length <= 0) || (value.Length <= 0))
+        // Short-circuit empty strings. An empty name ends the list; a pair with an empty value
+        // is skipped, and the pairs after it are still read.
+        if (name.Length <= 0)
         {
-          // An empty field stops the whole list, so a pair with an empty value ends parsing and
-          // later pairs are lost.
           break;
+        }
+        if (value.Length <= 0)
+        {
+          continue;
         }
 
         // On a duplicate name the first value wins.
