@@ -9,5 +9,5 @@ cp bin/libuser32.so bin/libUser32.so
 [ "$1" = test ] || exit 0
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
-xvfb-run -a -s "-screen 0 1280x1024x24" sh -c \
+MONO_WINFORMS_XIM_STYLE=disabled xvfb-run -a -s "-screen 0 1280x1024x24" sh -c \
   "openbox >/dev/null 2>&1 & sleep 1; mono '$runner' bin/Tests.dll -noshadow -parallel none -xml TestResults.xml"

@@ -73,7 +73,7 @@ namespace Microsoft.Office.Interop.Outlook
 	{
 		public MAPIFolder GetDefaultFolder(OlDefaultFolders FolderType)
 		{
-			return Application.sSession.Calendar;
+			return FolderType == OlDefaultFolders.olFolderInbox ? Application.sSession.Inbox : Application.sSession.Calendar;
 		}
 
 		// Both IDs come as the uppercase hex of their bytes.
