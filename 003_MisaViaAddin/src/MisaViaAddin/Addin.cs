@@ -41,7 +41,7 @@ namespace MisaViaAddin
         // mID is a public field.
         mPalmApp.AddinManager.AddAddinCommand(cookie, mCmdSmartCopy.GetType().Name, mCmdSmartCopy, out mCmdSmartCopy.mID);
         mPalmApp.AddinManager.AddAddinCommandDetailsVb(mCmdSmartCopy.mID, @"DesktopAddins\SmartCopyAppointmentCommand.bmp", mCmdSmartCopy.Description, 0x00000004);
-        // The same constant value is passed for both commands.
+        // The same constant value is passed for every command.
         mPalmApp.AddinManager.SetAddinCommandContextMenuInfo(mCmdSmartCopy.mID, 0x64617465, null, "Copy Appointment");
         
 
