@@ -57,10 +57,12 @@ namespace Tests
     public void CopySelected(int index)
     {
       Activate();
+      Explorer.Window.mLvwItems.Focus();
       Explorer.Window.mLvwItems.Items[index].Selected = true;
+      Ui.Pump(200);
       SendKeys.SendWait("^c");
       Ui.Pump(1500);
-      Assert.True(Clipboard.GetDataObject().GetDataPresent("EventNameValuePairList"));
+      Assert.Equal(new string[] { "EventNameValuePairList", "RenPrivateAppointment", "RenPrivateMessages" }, Clipboard.GetDataObject().GetFormats(false).OrderBy(format => format));
     }
 
     public void Dispose()
