@@ -56,7 +56,8 @@ namespace OutlookStandIn
 		}
 
 		// Ctrl+C copies the selected appointment; Alt, G, G opens Go To Date. Mono's SendKeys
-		// delivers Alt as a key down with no key code.
+		// delivers Alt as a key down with no key code. The Gs after it count whatever e.Alt says:
+		// after Alt+F4 Mono may report Alt as held on every key.
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
 			base.OnKeyDown(e);
@@ -70,7 +71,7 @@ namespace OutlookStandIn
 			}
 			else if (e.KeyCode == Keys.G && (e.Alt || mGoToKeys > 0))
 			{
-				mGoToKeys = e.Alt ? 2 : mGoToKeys + 1;
+				mGoToKeys = mGoToKeys > 0 ? mGoToKeys + 1 : 2;
 				if (mGoToKeys == 3)
 				{
 					mGoToKeys = 0;
