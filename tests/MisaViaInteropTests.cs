@@ -37,6 +37,8 @@ namespace Tests
       _IApplicationEvents_OnQueryHotSyncStartEventHandler query = delegate(string a, out int b, out string c) { asked = a; b = 7; c = "busy"; };
       _IApplicationEvents_OnUserChangeEventHandler change = delegate(string a, string b) { user = a + ">" + b; };
 
+      // Removing a handler that was never added does nothing.
+      events.OnUserChange -= change;
       events.OnQueryHotSyncStart += query;
       events.OnUserChange += change;
 
@@ -77,6 +79,7 @@ namespace Tests
       _IDesktopUiEvents_OnPimChangeEventHandler pim = delegate(int a, int b) { seen += "pim" + a + b; };
       _IDesktopUiEvents_OnWmTimeChangeEventHandler time = delegate { seen += "time"; };
 
+      events.OnPimChange -= pim;
       events.OnPimChange += pim;
       events.OnWmTimeChange += time;
       Assert.Equal(new Guid("397003FA-6684-11D5-81EA-00C04FA03755"), points.Asked);

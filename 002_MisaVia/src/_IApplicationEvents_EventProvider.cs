@@ -69,8 +69,8 @@ namespace MisaVia
             lock (this)
             {
                 // This snapshot of the size decides below whether the removed helper was the last
-                // one.
-                int count = m_aEventSinkHelpers.Count;
+                // one. A list nulled by the last removal counts as empty.
+                int count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 int index = 0;
                 if ((0 < count))
                 {
@@ -131,7 +131,7 @@ namespace MisaVia
         {
             lock (this)
             {
-                int count = m_aEventSinkHelpers.Count;
+                int count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 int index = 0;
                 if ((0 < count))
                 {
@@ -187,7 +187,7 @@ namespace MisaVia
         {
             lock (this)
             {
-                int count = m_aEventSinkHelpers.Count;
+                int count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 int index = 0;
                 if ((0 < count))
                 {
@@ -243,7 +243,7 @@ namespace MisaVia
         {
             lock (this)
             {
-                int count = m_aEventSinkHelpers.Count;
+                int count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 int index = 0;
                 if ((0 < count))
                 {
@@ -299,7 +299,7 @@ namespace MisaVia
         {
             lock (this)
             {
-                int count = m_aEventSinkHelpers.Count;
+                int count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 int index = 0;
                 if ((0 < count))
                 {

@@ -72,8 +72,9 @@ namespace MisaVia
         {
             lock (this)
             {
-                // count is read before any removal, so after RemoveAt it still holds the old size.
-                int count = m_aEventSinkHelpers.Count;
+                // count is read before any removal, so after RemoveAt it still holds the old size. A
+                // list nulled by the last removal counts as empty.
+                int count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 int index = 0;
                 if ((0 < count))
                 {
@@ -139,7 +140,7 @@ namespace MisaVia
         {
             lock (this)
             {
-                int count = m_aEventSinkHelpers.Count;
+                int count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 int index = 0;
                 if ((0 < count))
                 {
@@ -196,7 +197,7 @@ namespace MisaVia
         {
             lock (this)
             {
-                int count = m_aEventSinkHelpers.Count;
+                int count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 int index = 0;
                 if ((0 < count))
                 {
@@ -252,7 +253,7 @@ namespace MisaVia
         {
             lock (this)
             {
-                int count = m_aEventSinkHelpers.Count;
+                int count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 int index = 0;
                 if ((0 < count))
                 {
@@ -309,7 +310,7 @@ namespace MisaVia
         {
             lock (this)
             {
-                int count = m_aEventSinkHelpers.Count;
+                int count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 int index = 0;
                 if ((0 < count))
                 {
@@ -365,7 +366,7 @@ namespace MisaVia
         {
             lock (this)
             {
-                int count = m_aEventSinkHelpers.Count;
+                int count = ((m_aEventSinkHelpers == null) ? 0 : m_aEventSinkHelpers.Count);
                 int index = 0;
                 if ((0 < count))
                 {
