@@ -111,6 +111,10 @@ namespace Tests
         Assert.Equal("7/21/2003 9:00 AM|7/21/2003 10:00 AM|Design review at Café Bleu|Room 4|Bring the mockups.",
           string.Join("|", new string[] { "Start time", "End time", "Subject", "Location", "Body" }.Select(name => (string)pairs[name])));
         Assert.True(Clipboard.GetDataObject().GetDataPresent("RenPrivateAppointment"));
+
+        // A copy made under another culture writes the dates in the form the paste reads.
+        Ui.InCulture("de-DE", () => outlook.CopySelected(0));
+        Assert.Equal("7/21/2003 10:00 AM", ClipboardUtility.GetAppointmentNameValuePairs()["End time"]);
       }
     }
 

@@ -99,6 +99,10 @@ namespace Tests
         Assert.Equal("Ask about the Brûlée", copy.Note);
         Assert.Equal(0, copy.Untimed);
         Assert.Equal(3, desk.Form.mLvwEvents.Items.Count);
+
+        // A copy made under another culture writes the dates in the form the paste reads.
+        Ui.InCulture("de-DE", () => desk.Choose("&Smart Copy Appointment"));
+        Assert.Equal("7/23/2003 12:30 PM", ClipboardUtility.GetAppointmentNameValuePairs()["Start time"]);
       }
     }
 

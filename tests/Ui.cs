@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -51,6 +52,21 @@ namespace Tests
       timer.Stop();
       timer.Dispose();
       return seen;
+    }
+
+    // Runs action with the thread's culture set to name, as on a machine of that culture.
+    public static void InCulture(string name, Action action)
+    {
+      CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+      Thread.CurrentThread.CurrentCulture = new CultureInfo(name);
+      try
+      {
+        action();
+      }
+      finally
+      {
+        Thread.CurrentThread.CurrentCulture = culture;
+      }
     }
 
     // Puts an EventNameValuePairList of these names and values on the clipboard, beside Text.

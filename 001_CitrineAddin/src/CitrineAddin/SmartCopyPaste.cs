@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -522,9 +523,10 @@ namespace CitrineAddin
 			// Latin-1 writes each character as one byte, the rule ClipboardUtility.ReadField reads by.
 			BinaryWriter		writer = new BinaryWriter(memoryStream, System.Text.Encoding.GetEncoding(28591));
 
-			// Dates use "M/d/yyyy h:mm tt", e.g. 3/7/2024 14:05 becomes "3/7/2024 2:05 PM".
-			WriteNameValuePair(writer, "Start time", appointment.Start.ToString("M/d/yyyy h:mm tt"));
-			WriteNameValuePair(writer, "End time", appointment.End.ToString("M/d/yyyy h:mm tt"));
+			// Dates use "M/d/yyyy h:mm tt", e.g. 3/7/2024 14:05 becomes "3/7/2024 2:05 PM", in the
+			// invariant culture so that the '/' and AM/PM stay on any machine.
+			WriteNameValuePair(writer, "Start time", appointment.Start.ToString("M/d/yyyy h:mm tt", CultureInfo.InvariantCulture));
+			WriteNameValuePair(writer, "End time", appointment.End.ToString("M/d/yyyy h:mm tt", CultureInfo.InvariantCulture));
 			WriteNameValuePair(writer, "Subject", appointment.Subject);
 			WriteNameValuePair(writer, "Location", appointment.Location);
 			WriteNameValuePair(writer, "Body", appointment.Body);

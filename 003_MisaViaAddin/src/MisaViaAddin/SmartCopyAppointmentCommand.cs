@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using Radar;
 using System.Windows.Forms;
@@ -71,9 +72,9 @@ namespace MisaViaAddin
       BinaryWriter writer = new BinaryWriter(ms, System.Text.Encoding.GetEncoding(28591));
 
       // This format matches the three-block form that Appointment.ParseDateTime reads, e.g.
-      // "7/4/2003 3:05 PM".
-      WriteNameValuePair(writer, "Start time", evt.StartTimeVb.ToString("M/d/yyyy h:mm tt"));
-      WriteNameValuePair(writer, "End time", evt.EndTimeVb.ToString("M/d/yyyy h:mm tt"));
+      // "7/4/2003 3:05 PM"; the invariant culture keeps the '/' and AM/PM on any machine.
+      WriteNameValuePair(writer, "Start time", evt.StartTimeVb.ToString("M/d/yyyy h:mm tt", CultureInfo.InvariantCulture));
+      WriteNameValuePair(writer, "End time", evt.EndTimeVb.ToString("M/d/yyyy h:mm tt", CultureInfo.InvariantCulture));
       WriteNameValuePair(writer, "Subject", evt.Description);
       // Location is never written, so pasted appointments get one only from other sources.
       WriteNameValuePair(writer, "Body", evt.Note);
