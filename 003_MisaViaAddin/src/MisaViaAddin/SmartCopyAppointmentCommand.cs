@@ -39,11 +39,11 @@ namespace MisaViaAddin
         // Nab the event.
         IDateBookEvent evt = dateBookPim.SelectedEvent;
         
-        // Execution carries on after the message, so a null event makes the next call throw, and
-        // that exception is swallowed.
+        // With no event selected there is nothing to copy, and the clipboard stays as it is.
         if (evt == null)
         {
           MessageBox.Show("Please select an event.", Addin.MSGBOX_TITLE);
+          return;
         }
 
         // Smart copy the event.

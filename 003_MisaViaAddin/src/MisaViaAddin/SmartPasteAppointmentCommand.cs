@@ -46,7 +46,8 @@ namespace MisaViaAddin
         }
 
         // Smoosh the location into the subject line. Subject Tag? :)
-        string subject = appointment.Subject;
+        // A missing subject counts as blank.
+        string subject = appointment.Subject ?? "";
 
         if (appointment.Location != null)
         {
