@@ -313,18 +313,23 @@ namespace Radar
 			{
 				IDataObject cbData = Clipboard.GetDataObject();
 				// Each listener has its own try, so one throwing handler does not stop the rest.
-				foreach ( ListenerInfo li in mListeners ) 
+				// The lock keeps a registration from another thread out until every listener is
+				// called.
+				lock( mListeners ) 
 				{
-					try 
+					foreach ( ListenerInfo li in mListeners ) 
 					{
-						// Every listener is called on every clipboard change, with null data when
-						// its format is not present.
-						li.OnChanged(this, cbData.GetData(li.mFormat));
-					}
-					catch (Exception ex)
-					{
-						string s = ex.ToString();
-						int slen = s.Length;
+						try 
+						{
+							// Every listener is called on every clipboard change, with null data when
+							// its format is not present.
+							li.OnChanged(this, cbData.GetData(li.mFormat));
+						}
+						catch (Exception ex)
+						{
+							string s = ex.ToString();
+							int slen = s.Length;
+						}
 					}
 				}
 				// for testing in the cb chain watcher window only
