@@ -328,8 +328,8 @@ namespace CitrineAddin
 				const string	OUTLOOK_GOTO_DIALOG_NAME = "Go To Date";
 				// FindWindow returns a nonzero handle once a window with this title exists; it is
 				// polled every 100 ms for up to 2 seconds.
-				int	win32ClassName = FindWindow(WIN32_CLASSNAME_NULL, OUTLOOK_GOTO_DIALOG_NAME);
-				if (win32ClassName != 0)
+				int	gotoDialogWindow = FindWindow(WIN32_CLASSNAME_NULL, OUTLOOK_GOTO_DIALOG_NAME);
+				if (gotoDialogWindow != 0)
 				{
 					break;
 				}

@@ -35,15 +35,15 @@ namespace MisaViaAddin
         DateBookPim dateBookPim = (DateBookPim)mPalmApp.DateBookPim;
         // The range is fixed, not the current week; the end date is passed as the second argument.
         IDateBookEvents dateBookEvents = dateBookPim.get_EventsVb(new System.DateTime(2003, 7, 20), new System.DateTime(2003, 7, 27));
-        string unBag = "";
+        string eventList = "";
 
         for (int nIndex = 0; nIndex < dateBookEvents.Count; nIndex++)
         {
           // Each line shows the start time and description of one event.
-          unBag += dateBookEvents[nIndex].StartTimeVb + "  " + dateBookEvents[nIndex].Description + "\n";
+          eventList += dateBookEvents[nIndex].StartTimeVb + "  " + dateBookEvents[nIndex].Description + "\n";
         }
 
-        MessageBox.Show(unBag, "Radar: Events for this week");
+        MessageBox.Show(eventList, "Radar: Events for this week");
       }
       catch
       {}
