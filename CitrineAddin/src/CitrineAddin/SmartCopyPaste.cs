@@ -393,7 +393,7 @@ namespace CitrineAddin
 				{
 					return FindFolder(folder.Folders, rest);
 				}
-				return (Outlook.MAPIFolder) folder;
+				return folder;
 			}
 			return null;
 		}

@@ -325,10 +325,8 @@ namespace Radar
 							// its format is not present.
 							li.OnChanged(this, cbData.GetData(li.mFormat));
 						}
-						catch (Exception ex)
+						catch (Exception)
 						{
-							string s = ex.ToString();
-							int slen = s.Length;
 						}
 					}
 				}
@@ -364,7 +362,7 @@ namespace Radar
 					found.ToString();
 				// A next-window handle of 0x1A2B shows as "0x00001A2B".
 				mLblNextWindow.Text = 
-					"0x" + ((IntPtr) mNextWindowInCBChain).ToInt32().ToString("X8");
+					"0x" + mNextWindowInCBChain.ToInt32().ToString("X8");
 				mTbxFormats.Clear();
 				// Passing false lists only formats stored as they are, not those the data can be
 				// converted to.
